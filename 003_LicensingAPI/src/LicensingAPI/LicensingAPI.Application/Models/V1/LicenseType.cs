@@ -1,0 +1,8 @@
+namespace ProxyLicensingService.LicensingAPI.Application.Models.V1;
+
+public enum LicenseType
+{
+    Consumption,
+    Floating,
+    Activation
+}

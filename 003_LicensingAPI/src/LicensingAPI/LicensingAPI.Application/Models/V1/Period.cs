@@ -1,0 +1,7 @@
+namespace ProxyLicensingService.LicensingAPI.Application.Models.V1;
+
+public enum Period
+{
+    Month,
+    Year
+}

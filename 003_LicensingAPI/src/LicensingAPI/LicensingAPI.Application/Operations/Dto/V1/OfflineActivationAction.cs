@@ -1,0 +1,7 @@
+namespace ProxyLicensingService.LicensingAPI.Application.Operations.Dto.V1;
+
+public enum OfflineActivationAction
+{
+    Add = 1,
+    Extend = 2
+}

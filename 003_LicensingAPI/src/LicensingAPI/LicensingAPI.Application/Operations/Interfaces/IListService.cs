@@ -1,0 +1,9 @@
+using ProxyLicensingService.LicensingAPI.Application.Shared.Results;
+using System.Threading.Tasks;
+
+namespace ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
+
+public interface IListService
+{
+    Task<Result> ListAllLicensesAsync();
+}

@@ -1,0 +1,6 @@
+namespace ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
+
+public interface IPasswordGenerator
+{
+    public string GeneratePassword();
+}

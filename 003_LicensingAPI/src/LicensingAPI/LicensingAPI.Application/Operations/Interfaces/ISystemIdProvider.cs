@@ -1,0 +1,7 @@
+using System.Threading.Tasks;
+
+namespace ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
+public interface ISystemIdProvider
+{
+    Task<string> GetSystemIdAsync();
+}

@@ -1,0 +1,24 @@
+using ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
+using System;
+using System.Threading.Tasks;
+
+namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services;
+public class OnlineRegistrationFetchService : IRegistrationFetchService
+{
+    private readonly ILicenseServiceRepository _licenseServiceRepo;
+
+    public OnlineRegistrationFetchService(ILicenseServiceRepository licenseServiceRepo)
+    {
+        _licenseServiceRepo = licenseServiceRepo;
+    }
+
+    public async Task<DateTime?> GetRegistrationBorrowTimeAsync(int licenseId)
+    {
+        var registration = await _licenseServiceRepo.GetLicenseRegistrationAsync(licenseId);
+        if (registration == null)
+        {
+            return null;
+        }
+        return registration.BorrowTime;
+    }
+}

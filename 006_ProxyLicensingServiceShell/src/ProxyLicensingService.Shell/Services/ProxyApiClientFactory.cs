@@ -1,0 +1,32 @@
+using System.Net.Http;
+using System.Reflection;
+using ProxyLicensingService.CLI.Services.ApiClient;
+
+namespace ProxyLicensingService.Shell.Services;
+
+public class ProxyApiClientFactory : IProxyApiClientFactory
+{
+    private readonly IHttpClientFactory _httpClientFactory;
+
+    public ProxyApiClientFactory(IHttpClientFactory httpClientFactory)
+    {
+        _httpClientFactory = httpClientFactory;
+    }
+
+    public IProxyApiClient CreateForEndpoint(string baseUrl)
+    {
+        if (!baseUrl.EndsWith("/"))
+            baseUrl += "/";
+
+        var proxyVersion = Assembly.GetEntryAssembly()!.GetName()!.Version!.ToString()!;
+        var applicationInstanceToken = HeaderFactory.CreateRandomToken(20);
+
+        return new ProxyServiceClient(
+            baseUrl: baseUrl,
+            httpClientFactory: _httpClientFactory,
+            applicationVersion: proxyVersion,
+            applicationName: "ptl",
+            applicationInstanceToken: applicationInstanceToken,
+            maxRetryAttempt: 1);
+    }
+}

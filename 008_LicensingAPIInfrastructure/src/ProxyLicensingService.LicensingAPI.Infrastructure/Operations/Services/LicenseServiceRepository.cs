@@ -1,0 +1,394 @@
+using Microsoft.EntityFrameworkCore;
+using LicensingService.Shared.Utils.Model;
+using ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
+using ProxyLicensingService.LicensingAPI.Application.Operations.Models;
+using ProxyLicensingService.LicensingAPI.Application.Shared;
+using ProxyLicensingService.LicensingAPI.Infrastructure.Context;
+
+namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
+{
+    public class LicenseServiceRepository : ILicenseServiceRepository
+    {
+        private BaseDbContext _context;
+
+        public LicenseServiceRepository(BaseDbContext context)
+        {
+            _context = context;
+        }
+
+        public async Task<License> GetLicenseAsync(int licenseId)
+        {
+            License? license = await _context.Licenses
+                .Select(l => l).Where(l => l.Id == licenseId)
+                .FirstOrDefaultAsync();
+
+            await LoadProductsAsync(license);
+
+            return license;
+        }
+
+        public async Task<License> GetLicenseWithFeatureConsumptionsAsync(int licenseId)
+        {
+            License? license = await _context.Licenses
+                .Include(l => l.FeatureConsumptions)
+                .Where(l => l.Id == licenseId)
+                .FirstOrDefaultAsync();
+
+            await LoadProductsAsync(license);
+
+            return license;
+        }
+
+        public async Task<List<License>> GetLicensesWithFeatureConsumptionsAsync()
+        {
+            List<License> licenses = await _context.Licenses
+                  .Include(l => l.FeatureConsumptions)
+                  .ToListAsync();
+
+            await LoadProductsAsync(licenses);
+
+            return licenses;
+        }
+
+        public async Task<DateTime?> GetOldestBorrowTimeAsync()
+        {
+            LicenseRegistration? oldest = await _context.LicenseRegistrations
+                .OrderBy(l => l.BorrowTime)
+                .FirstOrDefaultAsync();
+
+            return oldest?.BorrowTime;
+        }
+
+        public async Task<License?> UpdateLicenseAsync(int licenseId, Action<License> updateLicense)
+        {
+            License li = await _context.Licenses
+                .Include(l => l.FeatureConsumptions)
+                .Where(l => l.Id == licenseId)
+                .FirstOrDefaultAsync();
+
+            await LoadProductsAsync(li);
+
+            updateLicense(li);
+
+            await _context.SaveChangesAsync();
+
+            return li;
+        }
+
+        public async Task<License?> CreateLicenseAsync(License license)
+        {
+            var li = await _context.Licenses.AddAsync(license);
+
+            await _context.SaveChangesAsync();
+
+            return li.Entity;
+        }
+
+        public async Task<License> UpdateConsumptionAsync(int licenseId, Func<License, bool> operationInsideTransaction)
+        {
+            try
+            {
+                await using var transaction = await _context.Database.BeginTransactionAsync(System.Data.IsolationLevel.Serializable);
+
+
+                _context.ChangeTracker.Clear();
+
+                License license = await _context.Licenses
+                    .Include(l => l.FeatureConsumptions)
+                    .Where(c => c.Id == licenseId)
+                    .FirstOrDefaultAsync();
+
+                await LoadProductsAsync(license);
+
+                // Invoke the operation inside the transaction
+                if (operationInsideTransaction(license))
+                {
+                    await _context.SaveChangesAsync();
+
+                    await transaction.CommitAsync();
+
+                    return license;
+                }
+
+                return null;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        public async Task<License> UpdateConsumptionAsync(int licenseId, int consumption, string product, Dictionary<string, int> featureConsumptionsByName)
+        {
+            return await Retrier.Execute(async () =>
+            {
+                await using var transaction = await _context.Database.BeginTransactionAsync(System.Data.IsolationLevel.Serializable);
+
+                _context.ChangeTracker.Clear();
+                License license = await _context.Licenses
+                    .Include(l => l.FeatureConsumptions)
+                    .Where(c => c.Id == licenseId)
+                    .FirstOrDefaultAsync();
+
+                await LoadProductsAsync(license);
+
+                LicenseProducts? thisProduct = license.Products.FirstOrDefault(x => string.Equals(x.Product, product, StringComparison.OrdinalIgnoreCase));
+
+                if (license.ArticleCode.IsProductLine() && thisProduct == null)
+                {
+                    return null;
+                }
+
+                if (thisProduct != null)
+                {
+                    thisProduct.PagesConsumed += consumption;
+                    thisProduct.CachedPagesConsumed += consumption;
+                }
+
+                foreach (var feature in featureConsumptionsByName)
+                {
+                    var thisFeature = license.FeatureConsumptions.FirstOrDefault(x => x.Feature == feature.Key);
+
+                    if (thisFeature != null)
+                    {
+                        thisFeature.PagesConsumed += feature.Value;
+                    }
+                    else
+                    {
+                        license.FeatureConsumptions.Add(new FeatureConsumption
+                        {
+                            Feature = feature.Key,
+                            PagesConsumed = feature.Value
+                        });
+                    }
+                }
+
+                license.PagesConsumed += consumption;
+                license.CachedPagesConsumed += consumption;
+
+                await _context.SaveChangesAsync();
+
+                await transaction.CommitAsync();
+
+                return license;
+            }, 20, 20);
+        }
+
+        public async Task<List<LicenseRegistration>> GetLicenseRegistrationsAsync()
+        {
+            return await _context.LicenseRegistrations.ToListAsync();
+        }
+
+        public async Task<List<OfflineRegistration>> GetOfflineRegistrationsAsync()
+        {
+            return await _context.OfflineRegistrations.ToListAsync();
+        }
+
+        public async Task<bool> LicenseRegistrationExistsAsync(int licenseId)
+        {
+            return await _context.LicenseRegistrations
+                 .AnyAsync(lr => lr.LicenseId == licenseId);
+        }
+
+        public async Task<bool> OfflineRegistrationExistsAsync(int licenseId)
+        {
+            return await _context.OfflineRegistrations
+                 .AnyAsync(lr => lr.LicenseId == licenseId);
+        }
+
+        public async Task<LicenseRegistration> GetLicenseRegistrationAsync(int licenseId)
+        {
+            return await _context.LicenseRegistrations
+                 .Where(lr => lr.LicenseId == licenseId)
+                 .FirstOrDefaultAsync();
+        }
+
+        public async Task<LicenseRegistration> GetLicenseRegistrationAsync(string licenseKey)
+        {
+            return await _context.LicenseRegistrations
+                 .Where(lr => lr.LicenseKey == licenseKey)
+                 .FirstOrDefaultAsync();
+        }
+
+        public async Task<OfflineRegistration> GetOfflineRegistrationAsync(int licenseId)
+        {
+            return await _context.OfflineRegistrations
+                 .Where(lr => lr.LicenseId == licenseId)
+                 .FirstOrDefaultAsync();
+        }
+
+		public async Task<OfflineRegistration> GetOfflineRegistrationIncludeLicenseAndFeatureConsumptionsAsync(int licenseId)
+		{
+			var offlineRegistration = await _context.OfflineRegistrations
+				.Include(or => or.License)
+                .ThenInclude(l => l.FeatureConsumptions)
+				.FirstOrDefaultAsync(or => or.LicenseId == licenseId);
+
+            await LoadProductsAsync(offlineRegistration?.License);
+
+            return offlineRegistration;
+		}
+
+
+        public async Task<IEnumerable<LicenseRegistration>> GetAllLicenseRegistrationsAsync()
+        {
+            List<LicenseRegistration> result = await _context.LicenseRegistrations
+                .Include(x => x.License)
+                .ToListAsync();
+
+            return result;
+        }
+
+        public async Task<IEnumerable<OfflineRegistration>> GetAllOfflineRegistrationsAsync()
+        {
+            List<OfflineRegistration> result = await _context.OfflineRegistrations
+                .Include(x => x.License)
+                .ToListAsync();
+
+            return result;
+        }
+
+        public async Task<LicenseRegistration> CreateLicenseRegistrationAsync(LicenseRegistration licenseRegistration)
+        {
+            var lr = await _context.LicenseRegistrations.AddAsync(licenseRegistration);
+
+            await _context.SaveChangesAsync();
+
+            return lr.Entity;
+        }
+
+        public async Task<OfflineRegistration> CreateOfflineRegistrationAsync(OfflineRegistration offlineRegistration)
+        {
+            var lr = await _context.OfflineRegistrations.AddAsync(offlineRegistration);
+
+            await _context.SaveChangesAsync();
+
+            return lr.Entity;
+        }
+
+        public async Task<bool> UpdateLicenseRegistrationAsync(int licenseId, Action<LicenseRegistration> licenseRegistration)
+        {
+            LicenseRegistration l = await GetLicenseRegistrationAsync(licenseId);
+
+            licenseRegistration(l);
+
+            _context.Update(l);
+
+            bool updated = await _context.SaveChangesAsync() > 0;
+
+            return updated;
+        }
+
+        public async Task<bool> UpdateOfflineRegistrationAsync(int licenseId, Action<OfflineRegistration> update)
+        {
+            if (!await OfflineRegistrationExistsAsync(licenseId))
+            {
+                throw new InvalidOperationException($"Offline registration not found for license {licenseId}");
+            }
+
+            bool updated = await Retrier.Execute(async () =>
+            {
+                await using var transaction = await _context.Database.BeginTransactionAsync(System.Data.IsolationLevel.Serializable);
+
+                _context.ChangeTracker.Clear();
+
+                OfflineRegistration l = await GetOfflineRegistrationIncludeLicenseAndFeatureConsumptionsAsync(licenseId);
+
+                update(l);
+
+                _context.Update(l);
+
+                int committed = await _context.SaveChangesAsync();
+
+                bool updated = committed > 0;
+
+                await transaction.CommitAsync();
+
+                return updated;
+            }, 20, 20);
+
+            return updated;
+        }
+
+        public async Task<bool> RemoveLicenseWithRegistrationsAsync(int licenseId)
+        {
+            License wi = await _context.Licenses
+                .Where(l => l.Id == licenseId)
+                .FirstOrDefaultAsync();
+            _context.Licenses.Remove(wi);
+
+            LicenseRegistration x = await _context.LicenseRegistrations
+                .Where(l => l.LicenseId == licenseId)
+                .FirstOrDefaultAsync();
+            _context.LicenseRegistrations.Remove(x);
+
+            return await _context.SaveChangesAsync() > 0;
+        }
+
+        public async Task<bool> RemoveLicenseWithOfflineRegistrationsAsync(int licenseId)
+        {
+            License wi = await _context.Licenses
+                .Where(l => l.Id == licenseId)
+                .FirstOrDefaultAsync();
+            _context.Licenses.Remove(wi);
+
+            OfflineRegistration x = await _context.OfflineRegistrations
+                .Where(l => l.LicenseId == licenseId)
+                .FirstOrDefaultAsync();
+            _context.OfflineRegistrations.Remove(x);
+
+            return await _context.SaveChangesAsync() > 0;
+        }
+
+        public async Task<CachedToken> CreateCachedTokenAsync(CachedToken token)
+        {
+            var t = await _context.CachedTokens.AddAsync(token);
+            await _context.SaveChangesAsync();
+            return t.Entity;
+        }
+
+        public async Task<CachedToken> GetCachedTokenAsync(int licenseId)
+        {
+            return await _context.CachedTokens
+                 .Where(ct => ct.LicenseId == licenseId)
+                 .FirstOrDefaultAsync();
+        }
+
+        public async Task<bool> RemoveCachedTokenAsync(string id)
+        {
+            CachedToken x = await _context.CachedTokens
+                .Where(t => t.Id == id)
+                .FirstOrDefaultAsync();
+            _context.CachedTokens.Remove(x);
+
+            return await _context.SaveChangesAsync() > 0;
+        }
+
+		private async Task LoadProductsAsync(License? license)
+		{
+			if (license is null || !license.ArticleCode.IsProductLine())
+				return;
+
+			await _context.LicenseProducts.Where(x => x.LicenseId == license.Id).LoadAsync();
+		}
+
+		private async Task LoadProductsAsync(List<License> licenses)
+        {
+            List<int> productLineIds = licenses
+                .Where(l => l.ArticleCode?.IsProductLine() == true)
+                .Select(l => l.Id)
+                .ToList();
+
+            if (productLineIds.Count == 0)
+                return;
+
+            await _context.LicenseProducts
+                .Where(x => productLineIds.Contains(x.LicenseId))
+                .LoadAsync();
+        }
+
+
+
+	}
+
+}

@@ -1,0 +1,8 @@
+using CommandLine;
+
+namespace ProxyLicensingService.CLI.Parsing.Verbs;
+
+[Verb("sync", HelpText = "Sync all licences (Online only).")]
+public class SyncVerb
+{
+}

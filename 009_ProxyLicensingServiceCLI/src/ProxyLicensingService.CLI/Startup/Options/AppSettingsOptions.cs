@@ -1,0 +1,8 @@
+namespace ProxyLicensingService.CLI.Startup.Options;
+
+public class AppSettingsOptions
+{
+    public string LicensingServicePortNumber { get; set; }
+    
+    public bool IsOfflineMode { get; set; }
+}
