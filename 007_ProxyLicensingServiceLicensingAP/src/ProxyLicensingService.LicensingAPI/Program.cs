@@ -10,8 +10,6 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
 using ProxyLicensingService.LicensingAPI.Authentication;
-using ProxyLicensingService.LicensingAPI.Attributes;
-using ProxyLicensingService.LicensingAPI.Filters;
 using ProxyLicensingService.LicensingAPI.Middlewares;
 using ProxyLicensingService.LicensingAPI.StartupExtensions;
 using ProxyLicensingService.LicensingAPI.Workers;

@@ -14,8 +14,6 @@ using Talvodor.DeveloperPlatform.Bootstrap;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
 using ProxyLicensingService.LicensingAPI.Application.Shared;
 using ProxyLicensingService.LicensingAPI.Authentication;
-using ProxyLicensingService.LicensingAPI.Attributes;
-using ProxyLicensingService.LicensingAPI.Filters;
 using ProxyLicensingService.LicensingAPI.Middlewares;
 using ProxyLicensingService.LicensingAPI.StartupExtensions;
 using ProxyLicensingService.LicensingAPI.Workers;
@@ -122,7 +120,10 @@ namespace ProxyLicensingService.LicensingAPI
             .Build();
 
             //Set static parameters which will be configured on app start and should not change in the runtime.
-            if(config.GetSection("UseStagingConfig").Exists() && config.GetValue<bool>("UseStagingConfig"))
+            if(!string.IsNullOrEmpty(config.GetValue<string>("OnlineLicensingServiceURL")))
+            {
+                Config.OnlineLicensingServiceURL = config.GetValue<string>("OnlineLicensingServiceURL");
+            }else if(config.GetSection("UseStagingConfig").Exists() && config.GetValue<bool>("UseStagingConfig"))
             {
                 Config.OnlineLicensingServiceURL = "https://licensing.vendor-staging.example/";
             }else

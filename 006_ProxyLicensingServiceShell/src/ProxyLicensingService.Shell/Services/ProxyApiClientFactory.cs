@@ -1,6 +1,7 @@
 using System.Net.Http;
 using System.Reflection;
 using ProxyLicensingService.CLI.Services.ApiClient;
+using TalvoDor.Client;
 
 namespace ProxyLicensingService.Shell.Services;
 

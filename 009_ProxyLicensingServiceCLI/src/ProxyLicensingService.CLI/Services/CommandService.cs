@@ -247,7 +247,7 @@ public class CommandService : ICommandService
         if (_appSettings.IsOfflineMode)
         {
             
-            if (r.SyncState == SyncState.Off)
+            if (r.SyncState == SyncState.TokenValid)
             {
                 Console.ForegroundColor = ConsoleColor.Green;
                 Console.Write($"{tab}Offline token valid until {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
@@ -255,7 +255,7 @@ public class CommandService : ICommandService
                 return;
             }
             
-            if (r.SyncState == SyncState.Red)
+            if (r.SyncState == SyncState.TokenExpired)
             {
                 Console.ForegroundColor = ConsoleColor.Red;
                 Console.Write($"{tab}Offline token expired on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
@@ -263,7 +263,7 @@ public class CommandService : ICommandService
                 return;
             }
             
-            if (r.SyncState == SyncState.Yellow)
+            if (r.SyncState == SyncState.TokenAboutToExpire)
             {
                 Console.ForegroundColor = ConsoleColor.DarkYellow;
                 Console.Write($"{tab}Offline token is about to expire on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
@@ -272,15 +272,15 @@ public class CommandService : ICommandService
         }
         else
         {
-            if (r.SyncState == SyncState.Off)
+            if (r.SyncState == SyncState.TokenValid)
             {
                 Console.ForegroundColor = ConsoleColor.Green;
             }
-            else if (r.SyncState == SyncState.Red)
+            else if (r.SyncState == SyncState.TokenExpired)
             {
                 Console.ForegroundColor = ConsoleColor.Red;
             }
-            else if (r.SyncState == SyncState.Yellow)
+            else if (r.SyncState == SyncState.TokenAboutToExpire)
             {
                 Console.ForegroundColor = ConsoleColor.DarkYellow;
             }
@@ -356,12 +356,12 @@ public class CommandService : ICommandService
             {
                 Console.Write($"LicenseKey: {w.LicenseKey}");
 
-                if (w.SyncState == SyncState.Yellow)
+                if (w.SyncState == SyncState.TokenAboutToExpire)
                 {
                     Console.ForegroundColor = ConsoleColor.DarkYellow;
                     Console.WriteLine("\tOffline token is about to expire.");
                 }
-                else if (w.SyncState == SyncState.Red)
+                else if (w.SyncState == SyncState.TokenExpired)
                 {
                     Console.ForegroundColor = ConsoleColor.Red;
                     Console.WriteLine("\tOffline token expired.");
@@ -376,12 +376,12 @@ public class CommandService : ICommandService
             {
                 Console.Write($"LicenseKey: {w.LicenseKey}");
 
-                if (w.SyncState == SyncState.Yellow)
+                if (w.SyncState == SyncState.TokenAboutToExpire)
                 {
                     Console.ForegroundColor = ConsoleColor.DarkYellow;
                     Console.WriteLine($"\tLicense needs to be synced");
                 }
-                else if (w.SyncState == SyncState.Red)
+                else if (w.SyncState == SyncState.TokenExpired)
                 {
                     Console.ForegroundColor = ConsoleColor.Red;
                     Console.WriteLine("\tBorrowed license expired");

@@ -4,6 +4,7 @@ using ProxyLicensingService.CLI.Parsing;
 using ProxyLicensingService.CLI.Services;
 using ProxyLicensingService.CLI.Services.ApiClient;
 using ProxyLicensingService.CLI.Startup.Options;
+using TalvoDor.Client;
 
 namespace ProxyLicensingService.CLI.Startup;
 

@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace ProxyLicensingService.LicensingAPI.Application.Operations.Models
 {
-    public class CachedToken
+    public partial class CachedToken
     {
         [Key]
         public string Id { get; set; }
@@ -15,6 +15,8 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Models
 
     public enum TokenActivationAction
     {
+        Add = 1,
+        Extend = 2,
         Remove,
         Refresh,
         Validate,

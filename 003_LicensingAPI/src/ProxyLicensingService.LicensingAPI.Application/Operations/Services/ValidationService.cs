@@ -1,3 +1,4 @@
+using LicensingService.Shared.Utils.Dto;
 using Microsoft.Extensions.Logging;
 using ProxyLicensingService.LicensingAPI.Application.Models.V1;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Dto.V1;

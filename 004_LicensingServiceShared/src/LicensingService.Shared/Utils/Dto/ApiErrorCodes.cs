@@ -12,5 +12,6 @@ namespace LicensingService.Shared.Utils.Dto
         public static string ProductNotEnabled { get; } = "product_not_enabled";
         public static string ProductExpired { get; } = "product_expired";
         public static string ProductPagesLimitReached { get; } = "product_pages_limit_reached";
+        public static string BorrowTimeExpired { get; } = "borrow_time_expired";
     }
 }

@@ -41,6 +41,8 @@ public static class Program
                          config.GetValue<bool>("UseStagingConfig");
 
         Config.OnlineLicensingServiceURL = useStaging ? "https://licensing-staging.vendor.example/" : "https://licensing.vendor.example/";
+        if (!string.IsNullOrEmpty(config.GetValue<string>("OnlineLicensingServiceURL")))
+            Config.OnlineLicensingServiceURL = config.GetValue<string>("OnlineLicensingServiceURL");
 
         var host = Host.CreateDefaultBuilder(args)
             .UseContentRoot(contentRoot)

@@ -10,4 +10,7 @@ public class UserClaimsForLicense
     public string ConlicenseEmail { get; set; }
     public string ConlicensePassword { get; set; }
     public int EffectiveLicenseIdForProxy { get; set; }
+    public string Token { get; set; }
+    public string ProductVersion { get; set; }
+    public DateTime HeaderExpirationDate { get; set; }
 }

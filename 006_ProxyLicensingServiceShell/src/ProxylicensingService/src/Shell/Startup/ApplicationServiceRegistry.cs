@@ -6,6 +6,7 @@ using System;
 using TalvoDor.Client;
 using TalvoDor.Client.Autogeneration;
 using LicensingService.Shared.Utils;
+using Utils = LicensingService.Shared.Utils.Utils;
 
 namespace ProxyLicensingService.Shell.Startup;
 

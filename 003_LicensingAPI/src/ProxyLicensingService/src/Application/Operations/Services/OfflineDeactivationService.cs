@@ -1,9 +1,7 @@
 using FluentValidation;
 using Microsoft.Extensions.Logging;
-using TalvoDor.LicensingService.API.Client.V1.LicensesClient;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Dto.V1;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
-using ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces.API;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Models;
 using ProxyLicensingService.LicensingAPI.Application.Shared.Results;
 using System;

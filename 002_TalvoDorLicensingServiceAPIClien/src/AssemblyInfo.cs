@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("ProxyLicensingService.LicensingAPI.Application")]
+[assembly: InternalsVisibleTo("Security.Tests")]

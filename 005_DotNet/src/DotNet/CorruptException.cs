@@ -1,0 +1,12 @@
+namespace TalvoDor.FourHeights.Licensing
+{
+    /// <summary>
+    /// The data is corrupt
+    /// </summary>
+    public class CorruptException : LicensingException
+    {
+        public CorruptException(string message) : base(message)
+        {
+        }
+    }
+}
