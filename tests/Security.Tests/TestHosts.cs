@@ -28,6 +28,9 @@ public static class TestHosts
         return port;
     }
 
+    // Starts the gateway (part 007) pointed at the stand-in's URL; Dispose stops it and deletes its temporary folder.
+    public static Gateway StartGateway(string standInUrl, bool isOfflineMode = false) => new(standInUrl, isOfflineMode);
+
     // Starts `dotnet <dll> <args>` with extra environment variables; Dispose kills it.
     public static RunningProgram Start(string dll, string args, IDictionary<string, string>? environment = null, string? workingDirectory = null)
     {
@@ -131,4 +134,41 @@ public sealed class StandIn : IDisposable
     }
 
     public void Dispose() => _program.Dispose();
+}
+
+// The gateway (part 007) on a free port, pointed at the licence-server stand-in, with its own temporary
+// DataDirectory and LogFilePath; Dispose stops it and deletes the temporary folder.
+public sealed class Gateway : IDisposable
+{
+    private readonly RunningProgram _program;
+
+    public string Url { get; }
+
+    public string DataDirectory { get; }
+
+    public string Output => _program.Output;
+
+    public Gateway(string onlineLicensingServiceUrl, bool isOfflineMode = false)
+    {
+        int port = TestHosts.FreePort();
+        Url = $"http://127.0.0.1:{port}/";
+        DataDirectory = Path.Combine(Path.GetTempPath(), "gateway-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataDirectory);
+        _program = TestHosts.Start(TestHosts.BuiltDll("007_ProxyLicensingServiceLicensingAP/src", "ProxyLicensingService.LicensingAPI"), "", new Dictionary<string, string>
+        {
+            ["OnlineLicensingServiceURL"] = onlineLicensingServiceUrl,
+            ["LicensingServicePortNumber"] = port.ToString(),
+            ["DataDirectory"] = DataDirectory,
+            ["LogFilePath"] = Path.Combine(DataDirectory, "lgs.log"),
+            ["IsOfflineMode"] = isOfflineMode ? "true" : "false",
+        });
+        try { _program.WaitForUrlAsync(Url + "healthz/ready").GetAwaiter().GetResult(); }
+        catch { Dispose(); throw; }
+    }
+
+    public void Dispose()
+    {
+        _program.Dispose();
+        try { Directory.Delete(DataDirectory, recursive: true); } catch (IOException) { }
+    }
 }

@@ -283,6 +283,11 @@ namespace TalvoDor.Client.Autogeneration
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.1.0.0 (NJsonSchema v11.0.2.0 (Newtonsoft.Json v13.0.0.0))")]
     public partial class AddRequest
     {
+        [Newtonsoft.Json.JsonProperty("licenseKey", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string LicenseKey { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("computerName", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string ComputerName { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.1.0.0 (NJsonSchema v11.0.2.0 (Newtonsoft.Json v13.0.0.0))")]
