@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using Microsoft.EntityFrameworkCore.Metadata.Conventions;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Models;
 
 namespace ProxyLicensingService.LicensingAPI.Infrastructure.Context;
@@ -16,12 +15,6 @@ public abstract class BaseDbContext : DbContext
     public DbSet<CachedToken> CachedTokens { get; set; }
     public DbSet<LicenseProducts> LicenseProducts { get; set; }
     public DbSet<SystemSetting> SystemSettings { get; set; }
-
-    // Strings are optional columns, as in a project without nullable reference types.
-    protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
-    {
-        configurationBuilder.Conventions.Remove<NonNullableReferencePropertyConvention>();
-    }
 
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {

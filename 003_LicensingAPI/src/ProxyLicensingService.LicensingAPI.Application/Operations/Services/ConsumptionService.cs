@@ -17,14 +17,14 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
     public class ConsumptionService(
         ILogger<ConsumptionService> logger,
         ILicenseServiceRepository licensingServiceRepo,
-        IRegistrationFetchService registrationFetchService,
+        IValidationService validationService,
         IHttpContextService httpContextService,
         IValidator<ConsumeRequest> consumeRequestValidator
         ) : IConsumptionService
     {
         private readonly ILogger<ConsumptionService> _logger = logger;
         private readonly ILicenseServiceRepository _licenseServiceRepo = licensingServiceRepo;
-        private readonly IRegistrationFetchService _registrationFetchService = registrationFetchService;
+        private readonly IValidationService _validationService = validationService;
         private readonly IHttpContextService _httpContextService = httpContextService;
         private readonly IValidator<ConsumeRequest> _consumeRequestValidator = consumeRequestValidator;
 
@@ -41,43 +41,11 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                         return ResultExtensions.InvalidParametersResult("Invalid request parameters", validationResult);
                     }
 
-                    UserClaimsForLicense userClaims = _httpContextService.GetUserClaims();
-                    if (consumeRequest.LicenseId != userClaims.LicenseId)
+                    // The checks of validate, in its order: claims, registration, validity, usage limit, borrow time
+                    Result validation = await _validationService.Validate(consumeRequest.LicenseId);
+                    if (validation.StatusCode != HttpStatusCode.OK)
                     {
-                        _logger.LogWarning("Access denied: User is not authorized to access this resource");
-                        return ResultExtensions.CreateErrorResult("Access denied", HttpStatusCode.Unauthorized, "User is not authorized to access this resource");
-                    }
-
-                    DateTime? borrowTime = await _registrationFetchService.GetRegistrationBorrowTimeAsync(consumeRequest.LicenseId);
-                    if (borrowTime == null)
-                    {
-                        _logger.LogWarning("Consume failed because license was not added to this system");
-                        return ResultExtensions.CreateErrorResult("License not added", HttpStatusCode.BadRequest, "License was not added to this system", ApiErrorCodes.LicenseNotFound);
-                    }
-
-                    License? license = await _licenseServiceRepo.GetLicenseAsync(consumeRequest.LicenseId);
-                    if (license == null)
-                    {
-                        _logger.LogWarning("Consume failed because license not found");
-                        return ResultExtensions.CreateErrorResult("License not found", HttpStatusCode.BadRequest, "License not found", ApiErrorCodes.LicenseNotFound);
-                    }
-
-                    if (!LicenseUtils.IsLicenseValid(license))
-                    {
-                        _logger.LogWarning("License not valid");
-                        return ResultExtensions.CreateErrorResult("License not valid", HttpStatusCode.BadRequest, "License not valid", ApiErrorCodes.LicenseNotValid);
-                    }
-
-                    if (LicenseUtils.IsLicenseUsageLimitReached(license))
-                    {
-                        _logger.LogWarning("License usage limit reached");
-                        return ResultExtensions.CreateErrorResult("License usage limit reached", HttpStatusCode.BadRequest, "License usage limit reached", ApiErrorCodes.PagesLimitReached);
-                    }
-
-                    if (LicenseUtils.BorrowTimeExpired((DateTime)borrowTime))
-                    {
-                        _logger.LogWarning("Borrow time expired");
-                        return ResultExtensions.CreateErrorResult("Borrow time expired", HttpStatusCode.BadRequest, "Borrow time expired", ApiErrorCodes.BorrowTimeExpired);
+                        return validation;
                     }
 
                     License? updated = await _licenseServiceRepo.UpdateConsumptionAsync(
@@ -99,7 +67,7 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                         Total = LicenseUtils.ReturnValueOrIntMax(updated.PagesIncludedTotal),
                         Remaining = remaining,
                         Overconsumption = overconsumption,
-                        Token = userClaims.Token
+                        Token = _httpContextService.GetUserClaims().Token
                     }, HttpStatusCode.OK);
                 }
             }
