@@ -135,19 +135,12 @@ public class GatewayTests(GatewayFixture gateways) : IClassFixture<GatewayFixtur
         Assert.Equal((400, "License not added"), (notAdded.StatusCode, notAdded.Result.Title));
         Assert.Contains("license_not_found", notAdded.Response);
 
-        notAdded = await Assert.ThrowsAsync<ApiException<ApiErrorResponse>>(() => client.ConsumeAsync(1042, new SdkConsumeRequest { Consumption = 1, Product = "" }));
+        notAdded = await Assert.ThrowsAsync<ApiException<ApiErrorResponse>>(() => client.ConsumeAsync(1042, new ConsumeRequest { Consumption = 1, Product = "" }));
         Assert.Equal((400, "License not added"), (notAdded.StatusCode, notAdded.Result.Title));
 
         // Consumption 0.
-        var invalid = await Assert.ThrowsAsync<ApiException<ApiErrorResponse>>(() => client.ConsumeAsync(1042, new SdkConsumeRequest { Consumption = 0, Product = "" }));
+        var invalid = await Assert.ThrowsAsync<ApiException<ApiErrorResponse>>(() => client.ConsumeAsync(1042, new ConsumeRequest { Consumption = 0, Product = "" }));
         Assert.Equal((400, "Invalid request parameters"), (invalid.StatusCode, invalid.Result.Title));
-    }
-
-    // The body a program using the SDK sends; 002's generated ConsumeRequest declares none of its members.
-    private sealed class SdkConsumeRequest : ConsumeRequest
-    {
-        public int Consumption { get; set; }
-        public string Product { get; set; }
     }
 
     [Fact]

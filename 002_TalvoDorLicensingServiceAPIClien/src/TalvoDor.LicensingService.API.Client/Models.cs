@@ -336,16 +336,67 @@ namespace TalvoDor.Client.Autogeneration
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.1.0.0 (NJsonSchema v11.0.2.0 (Newtonsoft.Json v13.0.0.0))")]
     public partial class ValidationResponse
     {
+        [Newtonsoft.Json.JsonProperty("features", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int? Features { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("product", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Product { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("products", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.Collections.Generic.ICollection<LicenseProductDTO> Products { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("licenseType", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string LicenseType { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("endDate", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.DateTime? EndDate { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("period", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Period { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("total", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int Total { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("remaining", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int Remaining { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("overconsumption", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int Overconsumption { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("token", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Token { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("isValid", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public bool IsValid { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.1.0.0 (NJsonSchema v11.0.2.0 (Newtonsoft.Json v13.0.0.0))")]
     public partial class ConsumeRequest
     {
+        [Newtonsoft.Json.JsonProperty("consumption", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int Consumption { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("product", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Product { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("featureConsumptions", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public System.Collections.Generic.IDictionary<string, int> FeatureConsumptions { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.1.0.0 (NJsonSchema v11.0.2.0 (Newtonsoft.Json v13.0.0.0))")]
     public partial class ConsumeResponse
     {
+        [Newtonsoft.Json.JsonProperty("total", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int Total { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("remaining", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int Remaining { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("overconsumption", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public int Overconsumption { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("token", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
+        public string Token { get; set; }
     }
 
     [System.CodeDom.Compiler.GeneratedCode("NJsonSchema", "14.1.0.0 (NJsonSchema v11.0.2.0 (Newtonsoft.Json v13.0.0.0))")]
