@@ -61,7 +61,14 @@ namespace ProxyLicensingService.LicensingAPI.Workers
 
         protected void DoWork(object state)
         {
-            DoWorkAsync(state).GetAwaiter().GetResult();
+            try
+            {
+                DoWorkAsync(state).GetAwaiter().GetResult();
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Timed Hosted Service failed to sync.");
+            }
         }
 
         private DateTime GenerateRandomTime()
