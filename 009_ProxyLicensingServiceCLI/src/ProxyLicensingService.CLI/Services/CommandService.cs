@@ -250,7 +250,7 @@ public class CommandService : ICommandService
             if (r.SyncState == SyncState.TokenValid)
             {
                 Console.ForegroundColor = ConsoleColor.Green;
-                Console.Write($"{tab}Offline token valid until {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
+                Console.WriteLine($"{tab}Offline token valid until {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
                 Console.ResetColor();
                 return;
             }
@@ -258,7 +258,7 @@ public class CommandService : ICommandService
             if (r.SyncState == SyncState.TokenExpired)
             {
                 Console.ForegroundColor = ConsoleColor.Red;
-                Console.Write($"{tab}Offline token expired on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
+                Console.WriteLine($"{tab}Offline token expired on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
                 Console.ResetColor();
                 return;
             }
@@ -266,7 +266,7 @@ public class CommandService : ICommandService
             if (r.SyncState == SyncState.TokenAboutToExpire)
             {
                 Console.ForegroundColor = ConsoleColor.DarkYellow;
-                Console.Write($"{tab}Offline token is about to expire on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
+                Console.WriteLine($"{tab}Offline token is about to expire on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
                 Console.ResetColor();
             }
         }
