@@ -1,7 +1,7 @@
 /*
  * Stand-in for the maker's native licensing SDK library "Licensing" (libLicensing.so),
- * which can't be had. It exports only the functions that the .NET wrapper in part 005
- * (TalvoDor.FourHeights.Licensing) calls. Strings cross as UTF-16 (CharSet.Unicode),
+ * which can't be had. It exports only the functions that the .NET wrapper
+ * TalvoDor.FourHeights.Licensing calls. Strings cross as UTF-16 (CharSet.Unicode),
  * handles are reference-counted and the last error is kept per thread.
  *
  * Key format: groups joined by '-', the first group the decimal license id and the
@@ -20,7 +20,7 @@
 #include <uchar.h>
 #include <unistd.h>
 
-/* ErrorCode in 005_DotNet/src/DotNet/Internal/ErrorCode.cs */
+/* ErrorCode in src/TalvoDor.FourHeights.Licensing/Internal/ErrorCode.cs */
 enum { ERR_SUCCESS = 0, ERR_NOT_SUPPORTED = 1, ERR_UNKNOWN_FORMAT = 7 };
 enum { SCOPE_OS = 0 };
 

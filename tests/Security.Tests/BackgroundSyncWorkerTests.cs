@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Security.Tests;
 
-// The online gateway's timed sync (part 007), run once with the gateway's own services.
+// The online gateway's timed sync, run once with the gateway's own services.
 public class BackgroundSyncWorkerTests
 {
     private sealed class Worker(IServiceProvider serviceProvider) : BackgroundSyncWorker(NullLogger<BackgroundService>.Instance, serviceProvider)

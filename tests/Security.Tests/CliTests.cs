@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Security.Tests;
 
-// The CLI (part 009) run as a user runs it, `dotnet ProxyLicensingService.CLI.dll <verb>`, against real gateways
+// The CLI run as a user runs it, `dotnet ProxyLicensingService.CLI.dll <verb>`, against real gateways
 // and the licence-server stand-in, which refuses every licence request.
 public class CliTests : IClassFixture<CliTests.Gateways>
 {
@@ -46,7 +46,7 @@ public class CliTests : IClassFixture<CliTests.Gateways>
 
     private static string Cli(int port, bool isOfflineMode, string args)
     {
-        using var cli = TestHosts.Start(TestHosts.BuiltDll("009_ProxyLicensingServiceCLI/src", "ProxyLicensingService.CLI"), args,
+        using var cli = TestHosts.Start(TestHosts.BuiltDll("src/ProxyLicensingService.CLI", "ProxyLicensingService.CLI"), args,
             new Dictionary<string, string> { ["LicensingServicePortNumber"] = port.ToString(), ["IsOfflineMode"] = isOfflineMode.ToString() });
         return cli.WaitForExit();
     }

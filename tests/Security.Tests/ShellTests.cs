@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Security.Tests;
 
-// The Shell (part 006) run as a user runs it, `dotnet ProxyLicensingService.Shell.dll <verb>`, against real gateways
+// The Shell run as a user runs it, `dotnet ProxyLicensingService.Shell.dll <verb>`, against real gateways
 // (one online, two offline) and the licence-server stand-in, which refuses every licence request.
 // Each test's Shell reads and writes its own copy of appsettings.json (SNAP_DATA), never the build output's.
 public class ShellTests : IClassFixture<ShellTests.Gateways>, IDisposable
@@ -17,7 +17,7 @@ public class ShellTests : IClassFixture<ShellTests.Gateways>, IDisposable
     private const string NeverImportedKey = "1044-7HQX-K2LM";
     private const string ForeignToken = "Zm9yZWlnbiB0b2tlbg==";
 
-    private static readonly string ShellDll = TestHosts.BuiltDll("006_ProxyLicensingServiceShell/src", "ProxyLicensingService.Shell");
+    private static readonly string ShellDll = TestHosts.BuiltDll("src/ProxyLicensingService.Shell", "ProxyLicensingService.Shell");
 
     private readonly Gateways _g;
     private readonly string _config = Directory.CreateTempSubdirectory("shell-").FullName;

@@ -28,7 +28,7 @@ public static class TestHosts
         return port;
     }
 
-    // Starts the gateway (part 007) pointed at the stand-in's URL; Dispose stops it and deletes its temporary folder.
+    // Starts the gateway pointed at the stand-in's URL; Dispose stops it and deletes its temporary folder.
     public static Gateway StartGateway(string standInUrl, bool isOfflineMode = false) => new(standInUrl, isOfflineMode);
 
     // Starts `dotnet <dll> <args>` with extra environment variables; Dispose kills it.
@@ -136,7 +136,7 @@ public sealed class StandIn : IDisposable
     public void Dispose() => _program.Dispose();
 }
 
-// The gateway (part 007) on a free port, pointed at the licence-server stand-in, with its own temporary
+// The gateway on a free port, pointed at the licence-server stand-in, with its own temporary
 // DataDirectory and LogFilePath; Dispose stops it and deletes the temporary folder.
 public sealed class Gateway : IDisposable
 {
@@ -154,7 +154,7 @@ public sealed class Gateway : IDisposable
         Url = $"http://127.0.0.1:{port}/";
         DataDirectory = Path.Combine(Path.GetTempPath(), "gateway-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataDirectory);
-        _program = TestHosts.Start(TestHosts.BuiltDll("007_ProxyLicensingServiceLicensingAP/src", "ProxyLicensingService.LicensingAPI"), "", new Dictionary<string, string>
+        _program = TestHosts.Start(TestHosts.BuiltDll("src/ProxyLicensingService.LicensingAPI", "ProxyLicensingService.LicensingAPI"), "", new Dictionary<string, string>
         {
             ["OnlineLicensingServiceURL"] = onlineLicensingServiceUrl,
             ["LicensingServicePortNumber"] = port.ToString(),
