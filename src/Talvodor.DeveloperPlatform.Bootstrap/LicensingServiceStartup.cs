@@ -72,7 +72,7 @@ public abstract class LicensingServiceStartup
         services.AddSwaggerGen(c =>
         {
             var xmlFiles = Directory.GetFiles(
-                Path.Combine(Path.GetDirectoryName(AppContext.BaseDirectory)!),
+                Path.GetDirectoryName(AppContext.BaseDirectory)!,
                 "*.xml");
 
             foreach (var xmlFile in xmlFiles)

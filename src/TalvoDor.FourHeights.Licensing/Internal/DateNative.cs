@@ -46,10 +46,8 @@ namespace TalvoDor.FourHeights.Licensing.Internal
                 return null;
             }
 
-            var dto = datetime.Value;
-
             var instance = new DateNative();
-            instance.SetFromManaged(dto);
+            instance.SetFromManaged(datetime.Value);
             return instance;
         }
 

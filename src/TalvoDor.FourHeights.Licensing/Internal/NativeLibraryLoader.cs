@@ -42,7 +42,7 @@ namespace TalvoDor.FourHeights.Licensing.Internal
         {
             if(RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
-                foreach(var (searchPath, addWellKowns) in new[]
+                foreach(var (searchPath, addWellKnowns) in new[]
                 {
                     (GetNativeLibsFolder(), false),
                     (GetAssemblyFolder(), false),
@@ -50,14 +50,14 @@ namespace TalvoDor.FourHeights.Licensing.Internal
                     (GetAppFolder(), false),
                 })
                 {
-                    // Enable WellKown lib search directories for AnyCpuPlatformFolder
-                    if(addWellKowns)
+                    // Enable well-known lib search directories for AnyCpuPlatformFolder
+                    if(addWellKnowns)
                         SetDefaultDllDirectories(LOAD_LIBRARY_SEARCH_DEFAULT_DIRS);
 
                     // Register the directory, then try to load the library
                     TryAddDllDirectory(searchPath);
 
-                    if(TryInitPdftToolsLib())
+                    if(TryInitLicensingLib())
                         return;
                 }
             }
@@ -74,7 +74,7 @@ namespace TalvoDor.FourHeights.Licensing.Internal
             throw new InvalidOperationException("Failed to load native libraries");
         }
 
-        private static bool TryInitPdftToolsLib()
+        private static bool TryInitLicensingLib()
         {
             try
             {

@@ -50,7 +50,7 @@ namespace TalvoDor.FourHeights.Licensing.Internal
         /// </returns>
         public override bool Equals(object? obj)
         {
-            return obj is NativeObject nativeObj && handle != IntPtr.Zero && nativeObj.handle != IntPtr.Zero && Licensing_Equals(Handle, ((NativeObject)obj).Handle);
+            return obj is NativeObject nativeObj && handle != IntPtr.Zero && nativeObj.handle != IntPtr.Zero && Licensing_Equals(Handle, nativeObj.Handle);
         }
 
         /// <summary>
@@ -89,8 +89,7 @@ namespace TalvoDor.FourHeights.Licensing.Internal
             {
                 return null;
             }
-            var array = new T[] { nullable.Value };
-            return array;
+            return new T[] { nullable.Value };
         }
     }
 }

@@ -46,22 +46,22 @@ namespace LicensingService.Shared.Utils.Utils
 
         public static object FullInfo()
         {
-            var isEnv = string.Empty;
+            var environment = string.Empty;
             if (IsDocker())
             {
-                isEnv = "Docker";
+                environment = "Docker";
             }
 
             if (IsSnap())
             {
-                isEnv = "Snap";
+                environment = "Snap";
             }
-            return $"{Version()} - {GetOsVersion()} {isEnv}";
+            return $"{Version()} - {GetOsVersion()} {environment}";
         }
 
-        public static void AddUserAgentHeader(HttpClient x, string product)
+        public static void AddUserAgentHeader(HttpClient httpClient, string product)
         {
-            x?.DefaultRequestHeaders.Add("user-agent", $"{product} {FullInfo()}");
+            httpClient?.DefaultRequestHeaders.Add("user-agent", $"{product} {FullInfo()}");
         }
     }
 }
