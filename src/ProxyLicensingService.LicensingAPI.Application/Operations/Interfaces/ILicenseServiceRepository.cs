@@ -30,7 +30,7 @@ public interface ILicenseServiceRepository
     Task<IEnumerable<OfflineRegistration>> GetAllOfflineRegistrationsAsync();
 
     Task<LicenseRegistration> CreateLicenseRegistrationAsync(LicenseRegistration licenseRegistration);
-    Task<bool> UpdateLicenseRegistrationAsync(int licenseId, Action<LicenseRegistration> licenseRegistration);
+    Task<bool> UpdateLicenseRegistrationAsync(int licenseId, Action<LicenseRegistration> update);
 
     Task<OfflineRegistration> CreateOfflineRegistrationAsync(OfflineRegistration offlineRegistration);
     Task<bool> UpdateOfflineRegistrationAsync(int licenseId, Action<OfflineRegistration> update);
@@ -41,7 +41,7 @@ public interface ILicenseServiceRepository
     Task<bool> RemoveLicenseWithOfflineRegistrationsAsync(int licenseId);
     Task<List<LicenseRegistration>> GetLicenseRegistrationsAsync();
     Task<List<OfflineRegistration>> GetOfflineRegistrationsAsync();
-    Task<CachedToken> CreateCachedTokenAsync(CachedToken license);
+    Task<CachedToken> CreateCachedTokenAsync(CachedToken token);
     Task<CachedToken> GetCachedTokenAsync(int licenseId);
     Task<bool> RemoveCachedTokenAsync(string id);
     Task<License> UpdateConsumptionAsync(int licenseId, int consumption, string product, Dictionary<string, int> featureConsumptionsByName);

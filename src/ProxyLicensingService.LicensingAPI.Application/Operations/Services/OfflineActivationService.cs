@@ -13,20 +13,20 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
         private readonly ILogger<OfflineActivationService> _logger;
         private readonly ILicenseServiceRepository _licenseServiceRepo;
         private readonly ILicenseCreatorApi _licenseCreatorApi;
-        private readonly IEncryptionService _encoderService;
+        private readonly IEncryptionService _encryptionService;
         private readonly IValidator<ExportActivationRequest> _exportActivationRequestValidator;
         private readonly IValidator<ImportActivationRequest> _importActivationRequestValidator;
         private readonly ISystemIdProvider _systemIdProvider;
 
 
         public OfflineActivationService(
-            ILogger<OfflineActivationService> logger, ILicenseServiceRepository licenseServiceRepo, ILicenseCreatorApi licenseCreatorApi, IEncryptionService encoderService,
+            ILogger<OfflineActivationService> logger, ILicenseServiceRepository licenseServiceRepo, ILicenseCreatorApi licenseCreatorApi, IEncryptionService encryptionService,
             IValidator<ExportActivationRequest> exportActivationRequestValidator, IValidator<ImportActivationRequest> importActivationRequestValidator, ISystemIdProvider systemIdProvider)
         {
             _logger = logger;
             _licenseServiceRepo = licenseServiceRepo;
             _licenseCreatorApi = licenseCreatorApi;
-            _encoderService = encoderService;
+            _encryptionService = encryptionService;
             _exportActivationRequestValidator = exportActivationRequestValidator;
             _importActivationRequestValidator = importActivationRequestValidator;
             _systemIdProvider = systemIdProvider;
@@ -62,7 +62,7 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                 return ResultExtensions.CreateErrorResult("Export activation failed", HttpStatusCode.BadRequest, msg);
             }
 
-            var computerId = await _systemIdProvider.GetSystemIdAsync();
+            var systemId = await _systemIdProvider.GetSystemIdAsync();
             using (_logger.BeginScope("Operation: ExportActivationAsync"))
             {
                 using (_logger.BeginScope($"TraceId: {licenseId}"))
@@ -82,7 +82,7 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                         return ResultExtensions.CreateSuccessResult(cachedResult, HttpStatusCode.OK);
                     }
 
-                    // delete expired token or action mismath (extend after remove)
+                    // delete expired token or action mismatch (extend after remove)
                     if (cachedToken != null)
                     {
                         await _licenseServiceRepo.RemoveCachedTokenAsync(cachedToken.Id);
@@ -94,11 +94,11 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                     string token;
                     if (offlineRegistration == null)
                     {
-                        token = await GenerateTokenForActivation(licenseId, request.LicenseKey, computerId, request.ComputerName);
+                        token = await GenerateTokenForActivation(licenseId, request.LicenseKey, systemId, request.ComputerName);
                     }
                     else
                     {
-                        token = await GenerateTokenForRenewal(licenseId, request.LicenseKey, computerId, request.ComputerName, offlineRegistration.License.CachedPagesConsumed, offlineRegistration.License.FeatureConsumptions, offlineRegistration.License.Products);
+                        token = await GenerateTokenForRenewal(licenseId, request.LicenseKey, systemId, request.ComputerName, offlineRegistration.License.CachedPagesConsumed, offlineRegistration.License.FeatureConsumptions, offlineRegistration.License.Products);
                     }
 
                     var exportResult = new ExportActivationResponse() { OfflineToken = token };
@@ -117,7 +117,7 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
             }
 
             // Decode token string to dto
-            var decodedTokenResult = _encoderService.Decode<ImportActivationDTO>(request.OfflineToken);
+            var decodedTokenResult = _encryptionService.Decode<ImportActivationDTO>(request.OfflineToken);
             if (!decodedTokenResult.IsSuccess)
             {
                 _logger.LogError($"Import activation failed. {decodedTokenResult.ErrorMessage}.");
@@ -129,8 +129,8 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
             {
                 using (_logger.BeginScope($"TraceId: {importRequest.License.Id}"))
                 {
-                    var onlineRegistration = await _licenseServiceRepo.LicenseRegistrationExistsAsync(importRequest.License.Id);
-                    if (onlineRegistration)
+                    var isRegisteredOnline = await _licenseServiceRepo.LicenseRegistrationExistsAsync(importRequest.License.Id);
+                    if (isRegisteredOnline)
                     {
                         _logger.LogError("Import activation failed. License is already registered in online mode.");
                         return ResultExtensions.CreateErrorResult("Import activation failed", HttpStatusCode.BadRequest, "License is already registered in online mode");
@@ -196,7 +196,7 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                 Comment = comment,
             };
 
-            var offlineToken = _encoderService.Encode(exportDto);
+            var offlineToken = _encryptionService.Encode(exportDto);
             await CreateCachedTokenAsync(licenseId, exportDto, offlineToken);
             return offlineToken;
         }
@@ -217,7 +217,7 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                 ProductConsumptionList = products.Select(p => new ProductConsumptionData { Product = p.Product, Consumption = p.CachedPagesConsumed}).ToList()
             };
 
-            var offlineToken = _encoderService.Encode(exportDto);
+            var offlineToken = _encryptionService.Encode(exportDto);
             await CreateCachedTokenAsync(licenseId, exportDto, offlineToken);
             return offlineToken;
         }

@@ -17,7 +17,7 @@ public class OfflineDeactivationService : IOfflineDeactivationService
     private readonly ILogger<OfflineDeactivationService> _logger;
     private readonly ILicenseServiceRepository _licenseServiceRepo;
     private readonly ILicenseCreatorApi _licenseCreatorApi;
-    private readonly IEncryptionService _encoderService;
+    private readonly IEncryptionService _encryptionService;
     private readonly IValidator<ExportDeactivationRequest> _exportDeactivationRequestValidator;
     private readonly IValidator<ImportDeactivationRequest> _importDeactivationRequestValidator;
     private readonly ISystemIdProvider _systemIdProvider;
@@ -25,7 +25,7 @@ public class OfflineDeactivationService : IOfflineDeactivationService
     public OfflineDeactivationService(ILogger<OfflineDeactivationService> logger,
         ILicenseServiceRepository licenseServiceRepo,
         ILicenseCreatorApi licenseCreatorApi,
-        IEncryptionService encoderService,
+        IEncryptionService encryptionService,
         IValidator<ExportDeactivationRequest> exportDeactivationRequestValidator,
         IValidator<ImportDeactivationRequest> importDeactivationRequestValidator,
         ISystemIdProvider systemIdProvider)
@@ -33,7 +33,7 @@ public class OfflineDeactivationService : IOfflineDeactivationService
         _logger = logger;
         _licenseServiceRepo = licenseServiceRepo;
         _licenseCreatorApi = licenseCreatorApi;
-        _encoderService = encoderService;
+        _encryptionService = encryptionService;
         _exportDeactivationRequestValidator = exportDeactivationRequestValidator;
         _importDeactivationRequestValidator = importDeactivationRequestValidator;
         _systemIdProvider = systemIdProvider;
@@ -68,7 +68,7 @@ public class OfflineDeactivationService : IOfflineDeactivationService
         var cachedToken = await _licenseServiceRepo.GetCachedTokenAsync(licenseId);
         if (IsCachedTokenValid(cachedToken))
         {
-            return ResultExtensions.CreateSuccessResult(new ExportActivationResponse
+            return ResultExtensions.CreateSuccessResult(new ExportDeactivationResponse
             {
                 OfflineToken = cachedToken!.EncryptedToken
             }, HttpStatusCode.OK);
@@ -103,7 +103,7 @@ public class OfflineDeactivationService : IOfflineDeactivationService
             return ResultExtensions.InvalidParametersResult("Invalid request parameters", validationResult);
         }
 
-        var decodeResult = _encoderService.Decode<ImportDeactivationDTO>(request.OfflineToken);
+        var decodeResult = _encryptionService.Decode<ImportDeactivationDTO>(request.OfflineToken);
         if (decodeResult.IsSuccess is false)
         {
             _logger.LogError("Import activation failed. " + decodeResult.ErrorMessage + ".");
@@ -161,7 +161,7 @@ public class OfflineDeactivationService : IOfflineDeactivationService
 
     private async Task<string> GenerateTokenForRemoval(ExportDeactivationRequest request, int licenseId, string systemId, OfflineRegistration offlineRegistration)
     {
-        var exportRequest = new ExportDeactivationDTO()
+        var exportDto = new ExportDeactivationDTO()
         {
             LicenseId = licenseId,
             LicenseKey = request.LicenseKey,
@@ -183,9 +183,9 @@ public class OfflineDeactivationService : IOfflineDeactivationService
         // update the license as inactive
         await _licenseServiceRepo.UpdateLicenseAsync(offlineRegistration.License.Id, license => license.IsActive = false);
 
-        var offlineToken = _encoderService.Encode(exportRequest);
+        var offlineToken = _encryptionService.Encode(exportDto);
 
-        await CreateCachedTokenAsync(licenseId, exportRequest, offlineToken);
+        await CreateCachedTokenAsync(licenseId, exportDto, offlineToken);
 
         return offlineToken;
     }

@@ -32,7 +32,7 @@ public class OfflineListService : IListService
             res.Add(CreateLicenseResponse(registration, license));
         }
 
-        return ResultExtensions.CreateSuccessResult(await Task.FromResult(res), HttpStatusCode.OK);
+        return ResultExtensions.CreateSuccessResult(res, HttpStatusCode.OK);
     }
 
     private ListResponse CreateLicenseResponse(OfflineRegistration registration, License license)

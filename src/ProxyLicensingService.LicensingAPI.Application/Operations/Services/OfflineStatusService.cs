@@ -57,9 +57,9 @@ public class OfflineStatusService : IStatusService
         return warningInfos;
     }
 
-    private SyncState GetLicenseState(OfflineRegistration licenseRegistration, License license)
+    private SyncState GetLicenseState(OfflineRegistration offlineRegistration, License license)
     {
-        var timeSpan = licenseRegistration.BorrowTime - DateTime.UtcNow;
+        var timeSpan = offlineRegistration.BorrowTime - DateTime.UtcNow;
 
         if (timeSpan.TotalDays < 0)
         {

@@ -32,7 +32,7 @@ public class OnlineListService : IListService
             res.Add(CreateLicenseResponse(licenseRegistration, license));
         }
 
-        return ResultExtensions.CreateSuccessResult(await Task.FromResult(res), HttpStatusCode.OK);
+        return ResultExtensions.CreateSuccessResult(res, HttpStatusCode.OK);
     }
 
     private ListResponse CreateLicenseResponse(LicenseRegistration licenseRegistration, License license)

@@ -147,10 +147,10 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                 string systemId = await _systemIdProvider.GetSystemIdAsync();
                 string token = _tokenService.CreateRandomToken(20);
 
-                SyncAllResponse? syncAllResponses = null;
+                SyncAllResponse? syncAllResponse = null;
                 try
                 {
-                    syncAllResponses = await _licenseAPIClientFactory
+                    syncAllResponse = await _licenseAPIClientFactory
                         .CreateLicensingServiceClient(systemId, token, -100)
                         .SyncAllAsync(syncAllRequest);
                 }
@@ -160,7 +160,7 @@ namespace ProxyLicensingService.LicensingAPI.Application.Operations.Services
                     return ResultExtensions.CreateSuccessResult(new Dto.V1.SyncResponse { IsSuccessful = false }, HttpStatusCode.OK);
                 }
 
-                foreach (var syncResponse in syncAllResponses!.SyncResponseList)
+                foreach (var syncResponse in syncAllResponse!.SyncResponseList)
                 {
                     using (_logger.BeginScope($"LicenseID: {syncResponse?.SyncResponse?.License?.Id}"))
                     {
