@@ -54,7 +54,7 @@ namespace ProxyLicensingService.LicensingAPI
             {
                 configFile = $"{Environment.GetEnvironmentVariable("SNAP_DATA")}/appsettings.json";
             }
-            String logFilePath = null;
+            string logFilePath = null;
 
             var builder = Host.CreateDefaultBuilder(args).ConfigureAppConfiguration((hostingContext, o) =>
             {
@@ -186,10 +186,10 @@ namespace ProxyLicensingService.LicensingAPI
         }
     }
 
-        private static bool ShouldExcludeEvent(LogEvent logEvent, LogLevel minimunLevel)
+        private static bool ShouldExcludeEvent(LogEvent logEvent, LogLevel minimumLevel)
         {
             // If the event level is above the configured minimum level, keep it.
-            if((LogLevel)logEvent.Level > minimunLevel) {
+            if((LogLevel)logEvent.Level > minimumLevel) {
                 return false;
             }
 
@@ -201,16 +201,16 @@ namespace ProxyLicensingService.LicensingAPI
 
 
             // If Log is from Asp, EF, Dev Platform, or Std. Net, exclude the Event
-            var sValue = (ScalarValue) (logEvent.Properties.GetValueOrDefault("SourceContext"));
-            return ContainsString(sValue, "Microsoft.EntityFrameworkCore") 
-            || ContainsString(sValue, "Microsoft.AspNetCore")  
-            || ContainsString(sValue, "Talvodor.DeveloperPlatform.Bootstrap")
-            || ContainsString(sValue, "System");
+            var sourceContext = (ScalarValue) (logEvent.Properties.GetValueOrDefault("SourceContext"));
+            return ContainsString(sourceContext, "Microsoft.EntityFrameworkCore") 
+            || ContainsString(sourceContext, "Microsoft.AspNetCore")  
+            || ContainsString(sourceContext, "Talvodor.DeveloperPlatform.Bootstrap")
+            || ContainsString(sourceContext, "System");
         }
 
-        private static bool ContainsString(ScalarValue sv, string value)
+        private static bool ContainsString(ScalarValue sourceContext, string value)
         {
-            return sv.Value?.ToString()?.Contains(value) == true;
+            return sourceContext.Value?.ToString()?.Contains(value) == true;
         }
     }
 }

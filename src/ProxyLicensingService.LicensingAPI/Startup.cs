@@ -46,7 +46,7 @@ namespace ProxyLicensingService.LicensingAPI
         public override void ConfigureServicesLocal(IServiceCollection services)
         {
             // Add and configure our persistence
-            services.AddAndConfigurePersistence(Configuration);;
+            services.AddAndConfigurePersistence(Configuration);
             
             // Add our application services
             services.AddApplicationServices();

@@ -25,11 +25,11 @@ namespace ProxyLicensingService.LicensingAPI.Workers
         public Task StartAsync(CancellationToken cancellationToken)
         {
             _logger.LogInformation("Timed Hosted Service running.");
-            var sunsetTimeSpan = TimeSpan.FromMinutes(10);
+            var syncInterval = TimeSpan.FromMinutes(10);
 
             _baseSyncTime = DateTime.UtcNow.AddMinutes(10);
             var initTimeSpan = _baseSyncTime - DateTime.UtcNow; 
-            _timer = new Timer(DoWork, null, initTimeSpan, sunsetTimeSpan);
+            _timer = new Timer(DoWork, null, initTimeSpan, syncInterval);
 
             return Task.CompletedTask;
         }
@@ -98,13 +98,13 @@ namespace ProxyLicensingService.LicensingAPI.Workers
             _logger.LogInformation("WorkingDir: " + System.IO.Directory.GetCurrentDirectory());
             
 
-            //Scope is limiting the scope of the servce 
+            //Scope is limiting the scope of the service 
             using (var scope = _serviceProvider.CreateScope())
             {
                 var syncService = scope.ServiceProvider.GetRequiredService<ISyncService>();
                 var now = DateTime.UtcNow;
-                var shouldexecute = await syncService.ShouldExecuteSyncCommandAsync(_baseSyncTime, now);
-                if(!shouldexecute)
+                var shouldExecute = await syncService.ShouldExecuteSyncCommandAsync(_baseSyncTime, now);
+                if(!shouldExecute)
                     return;
                 
                 await syncService.SyncAllSingleCallAsync();

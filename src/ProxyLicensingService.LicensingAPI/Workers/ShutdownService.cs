@@ -63,9 +63,8 @@ namespace ProxyLicensingService.LicensingAPI.Workers
                 var licenseAPIClientFactory = scope.ServiceProvider.GetRequiredService<ILicenseAPIClientFactory>();
                 var tokenService = scope.ServiceProvider.GetRequiredService<ITokenService>();
                 var systemId = await _systemIdProvider.GetSystemIdAsync();
-                var deviceName = systemId;
                 var token = tokenService.CreateRandomToken(20);
-                var client = licenseAPIClientFactory.CreateLicensingServiceClient(deviceName, token, -100);
+                var client = licenseAPIClientFactory.CreateLicensingServiceClient(systemId, token, -100);
                 await client.SendEventAsync( new SendEventRequest {
                     LgsInstanceEventType = eventType,
                     IsDocker = PlatformInfo.IsDocker(),

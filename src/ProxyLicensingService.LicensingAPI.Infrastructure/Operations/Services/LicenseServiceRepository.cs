@@ -19,7 +19,7 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
         public async Task<License> GetLicenseAsync(int licenseId)
         {
             License? license = await _context.Licenses
-                .Select(l => l).Where(l => l.Id == licenseId)
+                .Where(l => l.Id == licenseId)
                 .FirstOrDefaultAsync();
 
             await LoadProductsAsync(license);
@@ -61,27 +61,27 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
 
         public async Task<License?> UpdateLicenseAsync(int licenseId, Action<License> updateLicense)
         {
-            License li = await _context.Licenses
+            License license = await _context.Licenses
                 .Include(l => l.FeatureConsumptions)
                 .Where(l => l.Id == licenseId)
                 .FirstOrDefaultAsync();
 
-            await LoadProductsAsync(li);
+            await LoadProductsAsync(license);
 
-            updateLicense(li);
+            updateLicense(license);
 
             await _context.SaveChangesAsync();
 
-            return li;
+            return license;
         }
 
         public async Task<License?> CreateLicenseAsync(License license)
         {
-            var li = await _context.Licenses.AddAsync(license);
+            var entry = await _context.Licenses.AddAsync(license);
 
             await _context.SaveChangesAsync();
 
-            return li.Entity;
+            return entry.Entity;
         }
 
         public async Task<License> UpdateConsumptionAsync(int licenseId, Func<License, bool> operationInsideTransaction)
@@ -232,51 +232,45 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
 
         public async Task<IEnumerable<LicenseRegistration>> GetAllLicenseRegistrationsAsync()
         {
-            List<LicenseRegistration> result = await _context.LicenseRegistrations
+            return await _context.LicenseRegistrations
                 .Include(x => x.License)
                 .ToListAsync();
-
-            return result;
         }
 
         public async Task<IEnumerable<OfflineRegistration>> GetAllOfflineRegistrationsAsync()
         {
-            List<OfflineRegistration> result = await _context.OfflineRegistrations
+            return await _context.OfflineRegistrations
                 .Include(x => x.License)
                 .ToListAsync();
-
-            return result;
         }
 
         public async Task<LicenseRegistration> CreateLicenseRegistrationAsync(LicenseRegistration licenseRegistration)
         {
-            var lr = await _context.LicenseRegistrations.AddAsync(licenseRegistration);
+            var entry = await _context.LicenseRegistrations.AddAsync(licenseRegistration);
 
             await _context.SaveChangesAsync();
 
-            return lr.Entity;
+            return entry.Entity;
         }
 
         public async Task<OfflineRegistration> CreateOfflineRegistrationAsync(OfflineRegistration offlineRegistration)
         {
-            var lr = await _context.OfflineRegistrations.AddAsync(offlineRegistration);
+            var entry = await _context.OfflineRegistrations.AddAsync(offlineRegistration);
 
             await _context.SaveChangesAsync();
 
-            return lr.Entity;
+            return entry.Entity;
         }
 
-        public async Task<bool> UpdateLicenseRegistrationAsync(int licenseId, Action<LicenseRegistration> licenseRegistration)
+        public async Task<bool> UpdateLicenseRegistrationAsync(int licenseId, Action<LicenseRegistration> update)
         {
-            LicenseRegistration l = await GetLicenseRegistrationAsync(licenseId);
+            LicenseRegistration registration = await GetLicenseRegistrationAsync(licenseId);
 
-            licenseRegistration(l);
+            update(registration);
 
-            _context.Update(l);
+            _context.Update(registration);
 
-            bool updated = await _context.SaveChangesAsync() > 0;
-
-            return updated;
+            return await _context.SaveChangesAsync() > 0;
         }
 
         public async Task<bool> UpdateOfflineRegistrationAsync(int licenseId, Action<OfflineRegistration> update)
@@ -286,17 +280,17 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
                 throw new InvalidOperationException($"Offline registration not found for license {licenseId}");
             }
 
-            bool updated = await Retrier.Execute(async () =>
+            return await Retrier.Execute(async () =>
             {
                 await using var transaction = await _context.Database.BeginTransactionAsync(System.Data.IsolationLevel.Serializable);
 
                 _context.ChangeTracker.Clear();
 
-                OfflineRegistration l = await GetOfflineRegistrationIncludeLicenseAndFeatureConsumptionsAsync(licenseId);
+                OfflineRegistration offlineRegistration = await GetOfflineRegistrationIncludeLicenseAndFeatureConsumptionsAsync(licenseId);
 
-                update(l);
+                update(offlineRegistration);
 
-                _context.Update(l);
+                _context.Update(offlineRegistration);
 
                 int committed = await _context.SaveChangesAsync();
 
@@ -306,45 +300,43 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
 
                 return updated;
             }, 20, 20);
-
-            return updated;
         }
 
         public async Task<bool> RemoveLicenseWithRegistrationsAsync(int licenseId)
         {
-            License wi = await _context.Licenses
+            License license = await _context.Licenses
                 .Where(l => l.Id == licenseId)
                 .FirstOrDefaultAsync();
-            _context.Licenses.Remove(wi);
+            _context.Licenses.Remove(license);
 
-            LicenseRegistration x = await _context.LicenseRegistrations
+            LicenseRegistration registration = await _context.LicenseRegistrations
                 .Where(l => l.LicenseId == licenseId)
                 .FirstOrDefaultAsync();
-            _context.LicenseRegistrations.Remove(x);
+            _context.LicenseRegistrations.Remove(registration);
 
             return await _context.SaveChangesAsync() > 0;
         }
 
         public async Task<bool> RemoveLicenseWithOfflineRegistrationsAsync(int licenseId)
         {
-            License wi = await _context.Licenses
+            License license = await _context.Licenses
                 .Where(l => l.Id == licenseId)
                 .FirstOrDefaultAsync();
-            _context.Licenses.Remove(wi);
+            _context.Licenses.Remove(license);
 
-            OfflineRegistration x = await _context.OfflineRegistrations
+            OfflineRegistration offlineRegistration = await _context.OfflineRegistrations
                 .Where(l => l.LicenseId == licenseId)
                 .FirstOrDefaultAsync();
-            _context.OfflineRegistrations.Remove(x);
+            _context.OfflineRegistrations.Remove(offlineRegistration);
 
             return await _context.SaveChangesAsync() > 0;
         }
 
         public async Task<CachedToken> CreateCachedTokenAsync(CachedToken token)
         {
-            var t = await _context.CachedTokens.AddAsync(token);
+            var entry = await _context.CachedTokens.AddAsync(token);
             await _context.SaveChangesAsync();
-            return t.Entity;
+            return entry.Entity;
         }
 
         public async Task<CachedToken> GetCachedTokenAsync(int licenseId)
@@ -356,10 +348,10 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
 
         public async Task<bool> RemoveCachedTokenAsync(string id)
         {
-            CachedToken x = await _context.CachedTokens
+            CachedToken cachedToken = await _context.CachedTokens
                 .Where(t => t.Id == id)
                 .FirstOrDefaultAsync();
-            _context.CachedTokens.Remove(x);
+            _context.CachedTokens.Remove(cachedToken);
 
             return await _context.SaveChangesAsync() > 0;
         }

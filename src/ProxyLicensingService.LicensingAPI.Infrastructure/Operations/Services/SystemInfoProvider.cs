@@ -44,7 +44,7 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
 
                 try
                 {
-                    // to avoid license activation process, use base license key for creater library initialization
+                    // to avoid license activation process, use base license key for creator library initialization
                     _cachedSystemId = _licenseSdkService.GetSystemIdFromLicenseKey(Config.DefaultLicenseKey);
 
                     _logger.LogInformation("SQLite system ID calculated and cached.");
@@ -61,7 +61,7 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
 
         public string GeneratePassword()
         {
-            // to avoid license activation process, use base license key for creater library initialization
+            // to avoid license activation process, use base license key for creator library initialization
             var systemId = _licenseSdkService.GetSystemIdFromLicenseKey(Config.DefaultLicenseKey);
 
             // Generate SHA-256 hash of the system ID
