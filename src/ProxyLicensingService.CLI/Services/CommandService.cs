@@ -240,7 +240,7 @@ public class CommandService : ICommandService
 
     private void PrintListResponse(ListResponse r)
     {
-        var tab = "  ";
+        var leftPadding = "  ";
         
         Console.WriteLine($"LicenseKey: {r.LicenseKey}");
         
@@ -250,7 +250,7 @@ public class CommandService : ICommandService
             if (r.SyncState == SyncState.TokenValid)
             {
                 Console.ForegroundColor = ConsoleColor.Green;
-                Console.WriteLine($"{tab}Offline token valid until {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
+                Console.WriteLine($"{leftPadding}Offline token valid until {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
                 Console.ResetColor();
                 return;
             }
@@ -258,7 +258,7 @@ public class CommandService : ICommandService
             if (r.SyncState == SyncState.TokenExpired)
             {
                 Console.ForegroundColor = ConsoleColor.Red;
-                Console.WriteLine($"{tab}Offline token expired on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
+                Console.WriteLine($"{leftPadding}Offline token expired on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
                 Console.ResetColor();
                 return;
             }
@@ -266,7 +266,7 @@ public class CommandService : ICommandService
             if (r.SyncState == SyncState.TokenAboutToExpire)
             {
                 Console.ForegroundColor = ConsoleColor.DarkYellow;
-                Console.WriteLine($"{tab}Offline token is about to expire on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
+                Console.WriteLine($"{leftPadding}Offline token is about to expire on {r.BorrowTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}.");
                 Console.ResetColor();
             }
         }
@@ -285,7 +285,7 @@ public class CommandService : ICommandService
                 Console.ForegroundColor = ConsoleColor.DarkYellow;
             }
             
-            Console.Write($"{tab}SyncState: {r.SyncState}, ");
+            Console.Write($"{leftPadding}SyncState: {r.SyncState}, ");
             Console.ResetColor();
             Console.WriteLine($"LastSyncOn: {r.LastSyncTime.ToLocalTime():dd.MM.yyyy HH:mm:ss}");
         }

@@ -54,7 +54,7 @@ public class CommandLineApp
             await commandLineResult.WithParsedAsync<ExportDeactivationVerb>(RunExportDeactivationVerb);
             await commandLineResult.WithParsedAsync<ImportDeactivationVerb>(RunImportDeactivationVerb);
             await commandLineResult.WithParsedAsync<ActivateVerb>(RunActivateVerb);
-            await commandLineResult.WithParsedAsync<DeactivateVerb>(RunDeActivateVerb);
+            await commandLineResult.WithParsedAsync<DeactivateVerb>(RunDeactivateVerb);
             await commandLineResult.WithParsedAsync<BatchExportActivationVerb>(RunBatchExportActivationVerb);
             await commandLineResult.WithParsedAsync<BatchImportActivationVerb>(RunBatchImportActivationVerb);
             await commandLineResult.WithParsedAsync<BatchExportDeactivationVerb>(RunBatchExportDeactivationVerb);
@@ -126,9 +126,9 @@ public class CommandLineApp
         await _commandService.ActivateCommandAsync(opts);
     }
 
-    private async Task RunDeActivateVerb(DeactivateVerb opts)
+    private async Task RunDeactivateVerb(DeactivateVerb opts)
     {
-        await _commandService.DeActivateCommandAsync(opts);
+        await _commandService.DeactivateCommandAsync(opts);
     }
 
     private async Task RunBatchExportActivationVerb(BatchExportActivationVerb opts)

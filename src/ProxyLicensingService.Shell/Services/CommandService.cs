@@ -347,12 +347,12 @@ public class CommandService : ICommandService
                 computerName = Environment.MachineName;
             }
 
-            var syncToken = await _licenseApi.OfflineSyncAsync(1, new OfflineSyncRequest { SyncRequestToken = opts.OfflineToken });
-            PrintWithSuccessPrefix($"{syncToken.SyncResponseToken}");
+            var response = await _licenseApi.OfflineSyncAsync(1, new OfflineSyncRequest { SyncRequestToken = opts.OfflineToken });
+            PrintWithSuccessPrefix($"{response.SyncResponseToken}");
         });
     }
 
-    public async Task DeActivateCommandAsync(DeactivateVerb opts)
+    public async Task DeactivateCommandAsync(DeactivateVerb opts)
     {
         if (opts == null || string.IsNullOrEmpty(opts.OfflineToken))
         {
@@ -409,8 +409,8 @@ public class CommandService : ICommandService
                 computerName = Environment.MachineName;
             }
 
-            var syncToken = await _licenseApi.OfflineRemoveAsync(1, new OfflineRemoveRequest { SyncRequestToken = opts.OfflineToken });
-            PrintWithSuccessPrefix($"{syncToken.SyncResponseToken}");
+            var response = await _licenseApi.OfflineRemoveAsync(1, new OfflineRemoveRequest { SyncRequestToken = opts.OfflineToken });
+            PrintWithSuccessPrefix($"{response.SyncResponseToken}");
         });
     }
 

@@ -24,7 +24,7 @@ public interface ICommandService
     Task ExportDeactivationCommandAsync(ExportDeactivationVerb opts);
     Task ImportDeactivationCommandAsync(ImportDeactivationVerb opts);
     Task ActivateCommandAsync(ActivateVerb opts);
-    Task DeActivateCommandAsync(DeactivateVerb opts);
+    Task DeactivateCommandAsync(DeactivateVerb opts);
     Task BatchExportActivationCommandAsync(BatchExportActivationVerb opts);
     Task BatchImportActivationCommandAsync(BatchImportActivationVerb opts);
     Task BatchExportDeactivationCommandAsync(BatchExportDeactivationVerb opts);

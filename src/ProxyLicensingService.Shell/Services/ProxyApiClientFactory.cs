@@ -19,13 +19,13 @@ public class ProxyApiClientFactory : IProxyApiClientFactory
         if (!baseUrl.EndsWith("/"))
             baseUrl += "/";
 
-        var proxyVersion = Assembly.GetEntryAssembly()!.GetName()!.Version!.ToString()!;
+        var applicationVersion = Assembly.GetEntryAssembly()!.GetName()!.Version!.ToString()!;
         var applicationInstanceToken = HeaderFactory.CreateRandomToken(20);
 
         return new ProxyServiceClient(
             baseUrl: baseUrl,
             httpClientFactory: _httpClientFactory,
-            applicationVersion: proxyVersion,
+            applicationVersion: applicationVersion,
             applicationName: "ptl",
             applicationInstanceToken: applicationInstanceToken,
             maxRetryAttempt: 1);

@@ -39,8 +39,8 @@ public static class ApplicationServiceRegistry
             var httpClientFactory = x.GetRequiredService<System.Net.Http.IHttpClientFactory>();
             var licensingServiceClientUrl = Options.Config.OnlineLicensingServiceURL;
             var version = System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString();
-            var AppToken = TalvoDor.Client.HeaderFactory.CreateRandomToken(20);
-            return new TalvoDor.Client.LicensingServiceClient(licensingServiceClientUrl, httpClientFactory, version, "ptl", AppToken, 1,
+            var applicationInstanceToken = TalvoDor.Client.HeaderFactory.CreateRandomToken(20);
+            return new TalvoDor.Client.LicensingServiceClient(licensingServiceClientUrl, httpClientFactory, version, "ptl", applicationInstanceToken, 1,
                 httpClient => Utils.PlatformInfo.AddUserAgentHeader(httpClient, "LGS_Shell"));
         });
     }

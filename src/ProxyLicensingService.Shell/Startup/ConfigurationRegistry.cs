@@ -31,10 +31,10 @@ public static class ConfigurationRegistry
 
         // Windows: exe is installed in the service directory (sc create points to exe path)
         var exeDir = Path.GetDirectoryName(Environment.ProcessPath) ?? string.Empty;
-        var iniFile = Path.Combine(exeDir, "appsettings.json");
-        if (File.Exists(iniFile))
+        var configFile = Path.Combine(exeDir, "appsettings.json");
+        if (File.Exists(configFile))
         {
-            return iniFile;
+            return configFile;
         }
 
         // Last resort: base directory
