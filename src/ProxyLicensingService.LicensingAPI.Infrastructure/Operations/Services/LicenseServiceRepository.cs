@@ -351,6 +351,8 @@ namespace ProxyLicensingService.LicensingAPI.Infrastructure.Operations.Services
             CachedToken cachedToken = await _context.CachedTokens
                 .Where(t => t.Id == id)
                 .FirstOrDefaultAsync();
+            if (cachedToken is null)
+                return false;
             _context.CachedTokens.Remove(cachedToken);
 
             return await _context.SaveChangesAsync() > 0;
