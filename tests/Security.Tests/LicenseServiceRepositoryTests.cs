@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Builder;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using ProxyLicensingService.LicensingAPI;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Interfaces;
 using ProxyLicensingService.LicensingAPI.Application.Operations.Models;
 using ProxyLicensingService.LicensingAPI.StartupExtensions;
@@ -16,12 +14,9 @@ public class LicenseServiceRepositoryTests
     public async Task Removing_a_cached_token_that_is_no_longer_stored_returns_false()
     {
         var dataDirectory = Path.Combine(Path.GetTempPath(), "gateway-" + Guid.NewGuid().ToString("N"));
-        var configuration = new ConfigurationBuilder().AddInMemoryCollection([new KeyValuePair<string, string?>("DataDirectory", dataDirectory)]).Build();
-        var services = new ServiceCollection().AddLogging();
-        new Startup(null!, configuration).ConfigureServices(services);
         try
         {
-            using var provider = services.BuildServiceProvider();
+            using var provider = TestHosts.GatewayServices(dataDirectory).BuildServiceProvider();
             new ApplicationBuilder(provider).InitializeLicenseServiceDatabase();
             using var scope = provider.CreateScope();
             var repository = scope.ServiceProvider.GetRequiredService<ILicenseServiceRepository>();

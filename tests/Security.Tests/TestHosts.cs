@@ -2,6 +2,9 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using ProxyLicensingService.LicensingAPI;
 
 namespace Security.Tests;
 
@@ -45,6 +48,15 @@ public static class TestHosts
         foreach (var (key, value) in environment ?? new Dictionary<string, string>())
             info.Environment[key] = value;
         return new RunningProgram(Process.Start(info)!);
+    }
+
+    // The gateway's own services, as its Startup registers them, with its database in dataDirectory.
+    public static IServiceCollection GatewayServices(string dataDirectory)
+    {
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection([new KeyValuePair<string, string?>("DataDirectory", dataDirectory)]).Build();
+        var services = new ServiceCollection().AddLogging();
+        new Startup(null!, configuration).ConfigureServices(services);
+        return services;
     }
 
     private static string FindRepoRoot()
